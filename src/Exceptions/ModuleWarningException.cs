@@ -1,0 +1,13 @@
+using System;
+
+namespace MiroTro.Exceptions
+{
+    public class ModuleWarningException: Exception
+    {
+        public ModuleWarningException(): base()
+        {
+
+        }
+    }
+
+}
