@@ -9,13 +9,13 @@ namespace MiroTro.Extensions
     {
         private static readonly string[] SizeSuffixes = { "bytes", "KB", "MB", "GB", "TB", "PB", "EB", "ZB", "YB" };
 
-        public static string StripHTML(string htmlString)
+        public static string StripHTML(this string htmlString)
         {
             string pattern = @"<(.|\n)*?>";
             return Regex.Replace(htmlString, pattern, string.Empty);
         }
         
-        public static string SizeSuffix(long value, int decimalPlaces = 1)
+        public static string SizeSuffix(this long value, int decimalPlaces = 1)
         {
             if (value < 0) { return "-" + SizeSuffix(-value, decimalPlaces); }
 

@@ -81,5 +81,14 @@ namespace MiroTro.Properties {
                 return ((string)(this["gameDir"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://addons.zaldevel.example")]
+        public string defaultRemote {
+            get {
+                return ((string)(this["defaultRemote"]));
+            }
+        }
     }
 }

@@ -5,10 +5,8 @@
 using RestSharp;
 using MiroTro.Attribute;
 using MiroTro.Controls;
-using MiroTro.Controls.Authentication;
 using MiroTro.Extensions;
 using MiroTro.Interface;
-using MiroTro.Module.Authentication.View;
 using MiroTro.Struct.API;
 using MiroTro.Struct.API.Game;
 using System;

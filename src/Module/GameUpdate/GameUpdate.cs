@@ -14,15 +14,12 @@ using System.Windows;
 using System.Windows.Controls;
 using RestSharp;
 using MiroTro.Attribute;
-using MiroTro.Data;
 using MiroTro.Extensions;
 using MiroTro.Interface;
 using MiroTro.Module.AddOns;
 using MiroTro.Module.AddOns.Service;
 using MiroTro.Module.Settings;
-using MiroTro.Module.Settings.Service;
 using MiroTro.Module.Settings.Struct;
-using MiroTro.Module.Settings.Views;
 
 namespace MiroTro.Module.GameUpdate
 {

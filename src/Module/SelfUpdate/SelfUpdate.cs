@@ -20,7 +20,7 @@ namespace MiroTro.Module.SelfUpdate
     class SelfUpdate : BaseModule, IModule
     {
         #region Module Initialize
-        RestClient client = new RestClient(SettingStorage.App("RESTServer"));
+        RestClient client = new RestClient(SettingStorage.App(nameof(Properties.Settings.url_launcher)));
         private const string UpdateFailedText = "Die Verbindung zum Launcher-Server konnte nicht hergestellt werden.";
 
         public async Task<bool> Initialize(MainWindow window)

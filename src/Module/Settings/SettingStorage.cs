@@ -10,7 +10,6 @@ using MiroTro.Controls;
 using MiroTro.Extensions;
 using MiroTro.Interface;
 using MiroTro.Module.Settings.Helper;
-using MiroTro.Module.Settings.View;
 using MiroTro.Properties;
 using System;
 using System.IO;

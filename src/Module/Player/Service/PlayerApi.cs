@@ -9,9 +9,9 @@ namespace MiroTro.Module.Player.Service
     class PlayerApi
     {
         // API Wrapper
-        RestClient client = new RestClient(SettingStorage.App("RESTServer"))
+        RestClient client = new RestClient(SettingStorage.App(nameof(Properties.Settings.url_launcher)))
         {
-            UserAgent = SettingStorage.App("RESTUserAgent")
+            UserAgent = SettingStorage.App(nameof(Properties.Settings.userAgent))
         };
 
 
