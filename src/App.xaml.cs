@@ -6,6 +6,11 @@ namespace MiroTro
 {
     public partial class App : Application
     {
-        
+        static App()
+        {
+            // The libraries are built into MiroTro.exe, so the loader must be attached before
+            // any of them is needed.
+            Costura.AssemblyLoader.Attach();
+        }
     }
 }

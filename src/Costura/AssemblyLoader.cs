@@ -12,8 +12,8 @@ namespace Costura
     {
         private static object nullCacheLock = new object();
         private static Dictionary<string, bool> nullCache = new Dictionary<string, bool>();
-        private static Dictionary<string, string> assemblyNames = new Dictionary<string, string>();
-        private static Dictionary<string, string> symbolNames = new Dictionary<string, string>();
+        private static Dictionary<string, string> assemblyNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private static Dictionary<string, string> symbolNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         static AssemblyLoader()
         {

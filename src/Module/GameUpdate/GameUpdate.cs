@@ -276,9 +276,9 @@ namespace MiroTro.Module.GameUpdate
 
             // Remove the book manifest, to make sure the game is loading the patch book
             string bookManifest = Path.Combine(gameShPath, "Config", "BookManifest.dat");
-            if (Directory.Exists(bookManifest))
+            if (File.Exists(bookManifest))
             {
-                Directory.Delete(bookManifest, true);
+                File.Delete(bookManifest);
             }
         }
 

@@ -18,7 +18,7 @@ namespace MiroTro.Module.AddOns.Service
     public class AddOnApi
     {
 
-        public static string AddOnDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddOns", SettingStorage.App("defaultRemote"), "Server", "AddOns");
+        public static string AddOnDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddOns", new Uri(SettingStorage.App("defaultRemote")).Host, "Server", "AddOns");
         private static Dictionary<string, AddOn> addOnListCache = new Dictionary<string, AddOn>();
 
         private static AddOnApi instance;
