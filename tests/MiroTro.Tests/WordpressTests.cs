@@ -29,11 +29,13 @@ namespace MiroTro.Tests
 
             DateTime today = DateTime.Now.AddHours(-1);
             DateTime daysAgo = DateTime.Now.AddDays(-2.5);
+            DateTime monthAgo = DateTime.Now.AddDays(-30);
             DateTime yearAgo = DateTime.Now.AddDays(-400);
             string longText = new string('a', 100) + " &amp; " + new string('b', 100);
             string body = "[" + string.Join(",",
                 Post(7, today, "Neues &amp; <em>Altes<\\/em>", "<p>" + longText + "<\\/p>\\n<p>Ende<\\/p>"),
                 Post(5, daysAgo, "Wartung &#8211; heute", "<p>Kurz<\\/p>\\n"),
+                Post(3, monthAgo, "Patch", "<p>Neu<\\/p>"),
                 Post(2, yearAgo, "Start", "<p>Willkommen<\\/p>")) + "]";
 
             using (var server = new HttpListener())
@@ -60,7 +62,7 @@ namespace MiroTro.Tests
 
                     var posts = Wordpress.Instance.GetPosts();
 
-                    Assert.Equal(3, posts.Count);
+                    Assert.Equal(4, posts.Count);
                     Assert.Equal(7, posts[0].Id);
                     Assert.Equal("Neues & Altes", posts[0].Title);
                     Assert.Equal(new string('a', 100) + " & " + new string('b', 57) + " [...]", posts[0].Content);
@@ -71,8 +73,9 @@ namespace MiroTro.Tests
                     Assert.Equal("Kurz [...]", posts[1].Content);
                     Assert.Equal("3 Tagen", posts[1].Date);
 
-                    Assert.Equal(2, posts[2].Id);
-                    Assert.Equal(yearAgo.ToString("dd. MMM yyyy", CultureInfo.InvariantCulture), posts[2].Date);
+                    Assert.Equal(monthAgo.ToString("dd. MMM", CultureInfo.InvariantCulture), posts[2].Date);
+                    Assert.Equal(2, posts[3].Id);
+                    Assert.Equal(yearAgo.ToString("dd. MMM yyyy", CultureInfo.InvariantCulture), posts[3].Date);
                 }
                 finally
                 {
