@@ -19,7 +19,7 @@ namespace MiroTro.Module.Settings.Helper
 
             if (File.Exists(filePath))
             {
-                settings = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(filePath)) ?? settings;
+                settings = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(filePath));
             }
         }
 
