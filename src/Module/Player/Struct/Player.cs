@@ -8,5 +8,6 @@ namespace MiroTro.Module.Player.Struct
         public string guild { get; set; }
         public Int16 race { get; set; }
         public Int16 gender { get; set; }
+        public Int16 @class { get; set; }
     }
 }
