@@ -82,6 +82,9 @@ namespace MiroTro.Tests
                     Thread.CurrentThread.CurrentCulture = culture;
                 }
             }
+
+            // The news server is gone now: no posts, and no exception.
+            Assert.Empty(Wordpress.Instance.GetPosts());
         }
     }
 }

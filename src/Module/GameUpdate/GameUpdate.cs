@@ -60,7 +60,7 @@ namespace MiroTro.Module.GameUpdate
 
             await mainWindow.Dispatcher.Invoke(async () =>
             {
-                Check();
+                await Check();
             });
             return true;
         }
@@ -77,6 +77,7 @@ namespace MiroTro.Module.GameUpdate
 
         private void StartCheckForPatchInterval()
         {
+            checkForPatchInterval.Elapsed -= CheckForPatchInterval_Elapsed;
             checkForPatchInterval.Elapsed += CheckForPatchInterval_Elapsed;
             checkForPatchInterval.Start();
         }
@@ -132,6 +133,12 @@ namespace MiroTro.Module.GameUpdate
 
         private void InstallCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                mainWindow.ShowProgressWarining(Loca.GUpdateFailed);
+                return;
+            }
+
             if (!e.Cancelled)
             {
                 mainWindow.ShowProgressWarining(Loca.GExtractinMessage);
@@ -169,7 +176,7 @@ namespace MiroTro.Module.GameUpdate
                     return false;
                 }
 
-                Parameter p = response.Headers.FirstOrDefault(h => h.Name == Loca.GBaseGameHeaderKey);
+                Parameter p = response.Headers.FirstOrDefault(h => h.Name.Equals(Loca.GBaseGameHeaderKey, StringComparison.OrdinalIgnoreCase));
                 if (p != null && p.Value.ToString().Trim('\"') == SettingStorage.User(SettingUser.GameShExeVersion, null, false))
                 {
                     return true;
@@ -197,6 +204,12 @@ namespace MiroTro.Module.GameUpdate
         private void UpdateExecutableCompleted(object sender, AsyncCompletedEventArgs e)
         {
             WebClient webClient = (WebClient)sender;
+            if (e.Error != null)
+            {
+                mainWindow.ShowProgressWarining(Loca.GUpdateFailed);
+                return;
+            }
+
             if (!e.Cancelled && webClient.ResponseHeaders != null)
             {
                 string[] versions = webClient.ResponseHeaders.GetValues(Loca.GBaseGameHeaderKey);
@@ -232,7 +245,7 @@ namespace MiroTro.Module.GameUpdate
                     return false;
                 }
 
-                Parameter p = response.Headers.FirstOrDefault(h => h.Name == Loca.GBaseGameHeaderKey);
+                Parameter p = response.Headers.FirstOrDefault(h => h.Name.Equals(Loca.GBaseGameHeaderKey, StringComparison.OrdinalIgnoreCase));
                 if (p != null && p.Value.ToString().Trim('\"') == SettingStorage.User(SettingUser.BaseGameBuildVersion, null, false))
                 {
                     return true;
@@ -251,7 +264,7 @@ namespace MiroTro.Module.GameUpdate
                 return false;
             }
 
-            var headerVersion = buildInfo.Headers.FirstOrDefault(h => h.Name == Loca.GBaseGameHeaderKey);
+            var headerVersion = buildInfo.Headers.FirstOrDefault(h => h.Name.Equals(Loca.GBaseGameHeaderKey, StringComparison.OrdinalIgnoreCase));
             File.WriteAllText(buildFilePath, buildInfo.Content);
 
             if (headerVersion != null)
@@ -355,7 +368,7 @@ namespace MiroTro.Module.GameUpdate
 
         private void KillGame()
         {
-            foreach (Process process in Process.GetProcessesByName(Loca.GGameURl))
+            foreach (Process process in Process.GetProcessesByName(GameProcessName))
             {
                 process.Kill();
             }

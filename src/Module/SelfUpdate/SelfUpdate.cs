@@ -58,7 +58,7 @@ namespace MiroTro.Module.SelfUpdate
                 return false;
             }
 
-            var newestLauncherHeader = headResponse.Headers.FirstOrDefault(h => h.Name == "Etag");
+            var newestLauncherHeader = headResponse.Headers.FirstOrDefault(h => h.Name.Equals("Etag", StringComparison.OrdinalIgnoreCase));
             if (newestLauncherHeader != null && newestLauncherHeader.Value.ToString().Trim('"') == SettingStorage.User("LauncherVersion"))
             {
                 return true;
@@ -86,7 +86,7 @@ namespace MiroTro.Module.SelfUpdate
                     return false;
                 }
 
-                var newestUpdaterHeader = updaterHeadResponse.Headers.FirstOrDefault(h => h.Name == "Etag");
+                var newestUpdaterHeader = updaterHeadResponse.Headers.FirstOrDefault(h => h.Name.Equals("Etag", StringComparison.OrdinalIgnoreCase));
                 if (newestUpdaterHeader != null && newestUpdaterHeader.Value.ToString().Trim('"') == SettingStorage.User("UpdaterVersion"))
                 {
                     return true;
@@ -100,7 +100,7 @@ namespace MiroTro.Module.SelfUpdate
                 return false;
             }
 
-            var newestUpdaterGetHeader = getResponse.Headers.FirstOrDefault(h => h.Name == "Etag");
+            var newestUpdaterGetHeader = getResponse.Headers.FirstOrDefault(h => h.Name.Equals("Etag", StringComparison.OrdinalIgnoreCase));
             File.WriteAllBytes(SelfUpdaterPath, getResponse.RawBytes);
 
             if ( newestUpdaterGetHeader != null)

@@ -98,6 +98,13 @@ namespace MiroTro.Module.AddOns.Service
 					};
                 }
                 client.DownloadFileCompleted += (sender, e) =>{
+                    if (e.Error != null) {
+                        if (progressBar != null) {
+                            progressBar.Visibility = Visibility.Hidden;
+                        }
+                        mainWindow.ShowOverlay("Error", String.Format("Unable to download/update {0}.\r\n{1}", addOn.name, e.Error.Message));
+                        return;
+                    }
                     ZipFile zip = new ZipFile(downloadPath);
 					double val = 0;
 					if (progressBar != null) {
@@ -189,8 +196,12 @@ namespace MiroTro.Module.AddOns.Service
         {
             var request = new RestRequest("Server/AddOns/index.json");
             IRestResponse response = client.Get(request);
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                return;
+            }
             JavaScriptSerializer oJS = new JavaScriptSerializer();
-            Dictionary<string, AddOn> addOns = oJS.Deserialize<Dictionary<string, AddOn>>(response.Content);
+            Dictionary<string, AddOn> addOns = oJS.Deserialize<Dictionary<string, AddOn>>(response.Content) ?? new Dictionary<string, AddOn>();
 
             // Handle local addon states
             addOnListCache = this.HydrateAddonList(addOns);
@@ -212,7 +223,7 @@ namespace MiroTro.Module.AddOns.Service
 				    try {
 						Regex rx = new Regex(@"(Version):.*?([0-9]*\.[0-9]*\.[0-9]*)", RegexOptions.IgnoreCase);
 						foreach (Match m in rx.Matches(File.ReadAllText(Path.Combine(AddOnDir, addOn.Key, addOn.Key + ".mod")))) {
-							if (m.Groups[1].Value == "Version"){
+							if (m.Groups[1].Value.Equals("Version", StringComparison.OrdinalIgnoreCase)){
 								addOn.Value.localVersion = m.Groups[2].Value;
 							}
 						}

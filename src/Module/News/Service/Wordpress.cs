@@ -3,6 +3,7 @@ using MiroTro.Extensions;
 using MiroTro.Module.News.Struct;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Web;
 using System.Web.Script.Serialization;
 
@@ -46,9 +47,13 @@ namespace MiroTro.Module.News.Service
             var response = wpClient.Get(request);
 
             var posts = new List<Struct.News>();
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                return posts;
+            }
 
             var serializer = new JavaScriptSerializer();
-            var result = serializer.Deserialize<List<WordpressNews>>(response.Content);
+            var result = serializer.Deserialize<List<WordpressNews>>(response.Content) ?? new List<WordpressNews>();
 
             foreach ( var post in result)
             {
