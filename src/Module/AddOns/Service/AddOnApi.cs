@@ -201,7 +201,7 @@ namespace MiroTro.Module.AddOns.Service
                 return;
             }
             JavaScriptSerializer oJS = new JavaScriptSerializer();
-            Dictionary<string, AddOn> addOns = oJS.Deserialize<Dictionary<string, AddOn>>(response.Content) ?? new Dictionary<string, AddOn>();
+            Dictionary<string, AddOn> addOns = oJS.Deserialize<Dictionary<string, AddOn>>(response.Content);
 
             // Handle local addon states
             addOnListCache = this.HydrateAddonList(addOns);
