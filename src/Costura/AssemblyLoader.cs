@@ -101,15 +101,15 @@ namespace Costura
 
         private static Assembly ReadFromEmbeddedResources(Dictionary<string, string> assemblyNames, Dictionary<string, string> symbolNames, AssemblyName requestedAssemblyName)
         {
-            var afterStateName = requestedAssemblyName.Name.ToLowerInvariant();
+            var name = requestedAssemblyName.Name.ToLowerInvariant();
 
             if (requestedAssemblyName.CultureInfo != null && !string.IsNullOrEmpty(requestedAssemblyName.CultureInfo.Name))
             {
-                afterStateName = requestedAssemblyName.CultureInfo.Name + "." + afterStateName;
+                name = requestedAssemblyName.CultureInfo.Name + "." + name;
             }
 
             byte[] assemblyBytes;
-            using (var stream = LoadStream(assemblyNames, afterStateName))
+            using (var stream = LoadStream(assemblyNames, name))
             {
                 if (stream == null)
                 {
@@ -119,7 +119,7 @@ namespace Costura
                 assemblyBytes = ReadStream(stream);
             }
 
-            using (var stream = LoadStream(symbolNames, afterStateName))
+            using (var stream = LoadStream(symbolNames, name))
             {
                 if (stream != null)
                 {
@@ -141,15 +141,15 @@ namespace Costura
                 }
             }
 
-            var args = new AssemblyName(e.Name);
+            var requestedAssemblyName = new AssemblyName(e.Name);
 
-            var existingAssembly = ReadExistingAssembly(args);
+            var existingAssembly = ReadExistingAssembly(requestedAssemblyName);
             if (existingAssembly != null)
             {
                 return existingAssembly;
             }
 
-            var assembly = ReadFromEmbeddedResources(assemblyNames, symbolNames, args);
+            var assembly = ReadFromEmbeddedResources(assemblyNames, symbolNames, requestedAssemblyName);
             if (assembly == null)
             {
                 lock (nullCacheLock)
@@ -157,7 +157,7 @@ namespace Costura
                     nullCache[e.Name] = true;
                 }
 
-                if ((args.Flags & AssemblyNameFlags.Retargetable) != 0)
+                if ((requestedAssemblyName.Flags & AssemblyNameFlags.Retargetable) != 0)
                 {
                     // Assemblies using Retargetable flag affect the assembly
                     // identity. The same library can have a different identity
@@ -168,7 +168,7 @@ namespace Costura
                     // WP8.1: {System.Runtime, Version=3.0.1.0, ... PublicKeyToken=7cec85d7bea7798e}
 
                     // Because of this we are falling back to the default loader
-                    return Assembly.Load(args);
+                    return Assembly.Load(requestedAssemblyName);
                 }
             }
 
