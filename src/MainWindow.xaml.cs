@@ -68,10 +68,10 @@ namespace MiroTro
         {
             // No launch is allowed while a progress bar is showing.
             if (Progress.IsVisible) return false;
-            if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Properties.Resources.gameDirectory1, Properties.Resources.gameAppWoW))) return false;
+            if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Properties.Resources.gameDirectory, Properties.Resources.gameAppWoW))) return false;
             // The patch file sits inside the game directory, in the subfolder named by the gameDir
             // app setting.
-            if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Properties.Resources.gameDirectory1, SettingStorage.App(nameof(Properties.Settings.gameDir)), Properties.Resources.gamePatchName))) return false;
+            if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Properties.Resources.gameDirectory, SettingStorage.App(nameof(Properties.Settings.gameDir)), Properties.Resources.gamePatchName))) return false;
             // A start is allowed with zero or one running process of this name, and a second
             // running client disables Play.
             return Process.GetProcessesByName(Properties.Resources.SHTproc).Count() < 2;
@@ -177,7 +177,7 @@ namespace MiroTro
                 // gameDir app setting.
                 var proc = Process.Start(new ProcessStartInfo
                 {
-                    FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Properties.Resources.gameDirectory1, Properties.Resources.gameAppWoW),
+                    FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Properties.Resources.gameDirectory, Properties.Resources.gameAppWoW),
                     Arguments = string.Format(Properties.Resources.gameAppWoWArguments, SettingStorage.App(nameof(Properties.Settings.gameDir)))
                 });
 

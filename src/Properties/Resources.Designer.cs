@@ -45,9 +45,9 @@ namespace MiroTro.Properties {
             }
         }
         
-        internal static string gameDirectory1 {
+        internal static string gameDirectory {
             get {
-                return ResourceManager.GetString("gameDirectory1", resourceCulture);
+                return ResourceManager.GetString("gameDirectory", resourceCulture);
             }
         }
         
