@@ -2,7 +2,6 @@ using System;
 
 namespace MiroTro.Extensions
 {
-    using System;
     using System.Text.RegularExpressions;
 
     public static class HttpUtilityExtended

@@ -55,11 +55,11 @@ namespace MiroTro.Module.Settings
             {
                 if (value != null)
                 {
-                    Properties.Settings.Default[key] = (string)value;
+                    Properties.Settings.Default[key] = value;
                     Properties.Settings.Default.Save();
                 }
 
-                return (string)Properties.Settings.Default[key].ToString();
+                return Properties.Settings.Default[key].ToString();
             }
             catch
             {

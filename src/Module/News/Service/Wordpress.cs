@@ -14,7 +14,7 @@ namespace MiroTro.Module.News.Service
         public const string APIUrl = "https://www.news-portal.example/wp-json";
 
         // API Wrapper
-        RestClient wpClient = new RestClient(@"https://www.news-portal.example/wp-json");
+        RestClient wpClient = new RestClient(APIUrl);
 
 
         #region Singelton
@@ -79,13 +79,11 @@ namespace MiroTro.Module.News.Service
                 } 
                 else if (diffDays <= 365)
                 {
-                    var dayFormat = post.date.ToString(@"dd. MMM");
-                    splittedPost.Date = dayFormat;
+                    splittedPost.Date = post.date.ToString(@"dd. MMM");
                 }
                 else if (diffDays > 365)
                 {
-                    var dayFormat = post.date.ToString(@"dd. MMM yyyy");
-                    splittedPost.Date = dayFormat;
+                    splittedPost.Date = post.date.ToString(@"dd. MMM yyyy");
                 }
 
                 posts.Add(splittedPost);
