@@ -1,5 +1,5 @@
 /*
- * Authentication module, initialized last at order 4. It stores the main window and reports
+ * Authentication module, initialized at order 4. It stores the main window and reports
  * success after an empty step on the UI thread.
  */
 using RestSharp;

@@ -145,13 +145,13 @@ namespace MiroTro.Module.AddOns.Views
             }
 
             ProgressBar progressBar = grid.FindName("DownloadProgress") as ProgressBar;
-            FrameworkElement e1 = (FrameworkElement)e.OriginalSource;
-            if (progressBar == null || e1 == null || e1.DataContext == null)
+            FrameworkElement element = (FrameworkElement)e.OriginalSource;
+            if (progressBar == null || element == null || element.DataContext == null)
             {
                 return;
             }
 
-            AddOn addOn = (AddOn)e1.DataContext;
+            AddOn addOn = (AddOn)element.DataContext;
             AddOnApi.Instance.Download(addOn, mainWindow, progressBar, () =>
             {
                 RefreshAddOnData(AddOnApi.Instance.GetAddOns(false).Values);
@@ -167,13 +167,13 @@ namespace MiroTro.Module.AddOns.Views
             }
 
             ProgressBar progressBar = grid.FindName("DownloadProgress") as ProgressBar;
-            FrameworkElement e1 = (FrameworkElement)e.OriginalSource;
-            if (progressBar == null || e1 == null || e1.DataContext == null)
+            FrameworkElement element = (FrameworkElement)e.OriginalSource;
+            if (progressBar == null || element == null || element.DataContext == null)
             {
                 return;
             }
 
-            AddOn addOn = (AddOn)e1.DataContext;
+            AddOn addOn = (AddOn)element.DataContext;
             AddOnApi.Instance.Delete(addOn, mainWindow, () =>
             {
                 RefreshAddOnData(AddOnApi.Instance.GetAddOns(false).Values);
